@@ -123,7 +123,7 @@ public static class Physics2D
     internal static void Simulate()
     {
         var colliders = Colliders();
-        foreach (var body in colliders.Select(c => c.GetComponent<Rigidbody2D>()).Where(b => b).Distinct().ToArray())
+        foreach (var body in GameObject.all.Select(g => g.GetComponent<Rigidbody2D>()).Where(b => b).ToArray())
         {
             if (body.gameObject.activeInHierarchy)
             {
