@@ -89,7 +89,8 @@ public static class Level
         var player = Box(name, x, 0.5f, 1, 1);
         player.AddComponent<Rigidbody2D>().drag = 1;
         var p = player.AddComponent<PlayerControl>();
-        (p.jumpHeight, p.jumpCooldown, p.CoinsToCollect, p.groundSpeed, p.airSpeed, p.maxSpeed) = (7, 0.5f, 2, groundSpeed, airSpeed, maxSpeed);
+        (p.jumpHeight, p.jumpCooldown, p.CoinsToCollect, p.rayLength) = (7, 0.5f, 2, 0.55f);
+        (p.groundSpeed, p.airSpeed, p.maxSpeed) = (groundSpeed, airSpeed, maxSpeed);
         p.finishLine = finishLine.GetComponent<BoxCollider2D>();
         player.AddComponent<PlayerAnimation>().character = player.transform;
         player.AddComponent<Animator>();

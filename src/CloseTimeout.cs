@@ -4,10 +4,11 @@ public class CloseTimeout : MonoBehaviour
 {
     public float Timeout = 5f;
     /// <summary>
-    /// Hides this object Timeout seconds later. Each call schedules its own deactivation.
+    /// Hides this object Timeout seconds later. A new call replaces the pending deactivation.
     /// </summary>
     public void StartTimeout()
     {
+        CancelInvoke("Deactivate");
         Invoke("Deactivate", Timeout);
     }
 

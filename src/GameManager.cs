@@ -274,6 +274,11 @@ public class GameManager : MonoBehaviour
 
     public void EndGame(string message)
     {
+        // The HUD is hidden once the game is won or lost, and that first end stays on screen.
+        if (!Hud.gameObject.activeSelf)
+        {
+            return;
+        }
         // disable hud and change to gameover
         Hud.gameObject.SetActive(false);
         GameOver.gameObject.SetActive(true);

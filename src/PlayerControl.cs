@@ -80,9 +80,9 @@ public class PlayerControl : MonoBehaviour
 
         for (int i = 0; i < rays.Length; i++)
         {
-            // The ray length is just over the half-height (extents.y × 1.0001), so it reaches only
-            // slightly past the collider's bottom. Only the "Floor" layer counts.
-            if (Physics2D.Raycast(rays[i].origin, rays[i].direction, bo.extents.y * 1.0001f, floorMask))
+            // rayLength is set a little over the half-height, so the ray reaches past the collider's
+            // bottom across the physics contact gap. Only the "Floor" layer counts.
+            if (Physics2D.Raycast(rays[i].origin, rays[i].direction, rayLength, floorMask))
             {
                 isOnGround = true;
             }

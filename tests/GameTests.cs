@@ -35,7 +35,7 @@ public class GameTests
         Level.Play("right 50");
         float rich = X(Rich), poor = X(Poor);
         Assert.True(rich - 1 > poor + 1 && poor > -1);
-        Assert.Equal(0.5f, Rich.transform.position.y, 2);
+        Assert.Equal(0.51f, Rich.transform.position.y, 2);
         Level.Play("left 50");
         Assert.True(X(Rich) < rich && X(Poor) < poor);
     }
@@ -76,6 +76,8 @@ public class GameTests
         }
         Assert.True(Manager.Won.gameObject.activeInHierarchy);
         Assert.False(Manager.Hud.gameObject.activeInHierarchy);
+        Level.Play("3000");
+        Assert.False(Manager.GameOver.gameObject.activeInHierarchy);
     }
 
     [Fact]

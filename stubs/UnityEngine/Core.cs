@@ -41,6 +41,8 @@ public class GameObject : Object
         transform = AddComponent<Transform>();
     }
 
+    public bool activeSelf => active;
+
     public bool activeInHierarchy => active && (!transform.parent || transform.parent.gameObject.activeInHierarchy);
 
     public void SetActive(bool value) => active = value;
@@ -87,6 +89,8 @@ public class MonoBehaviour : Component
     internal bool awoken, started;
 
     public void Invoke(string methodName, float time) => Engine.invokes.Add((this, methodName, Time.timeSinceLevelLoad + time));
+
+    public void CancelInvoke(string methodName) => Engine.invokes.RemoveAll(i => i.behaviour == this && i.method == methodName);
 
     internal void Send(string message, params object[] args) => GetType()
         .GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)

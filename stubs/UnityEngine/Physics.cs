@@ -69,7 +69,7 @@ public class Rigidbody2D : Component
     public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force) =>
         change += force * ((mode == ForceMode2D.Force ? Time.fixedDeltaTime : 1) / mass);
 
-    // Gravity and forces change the velocity, the velocity moves the body, solids push it out, triggers are told.
+    // Gravity and forces change the velocity, the velocity moves the body, solids push it out to the contact gap, triggers are told.
     internal void Step(Collider2D[] colliders)
     {
         velocity = (velocity + change + new Vector2(0, -9.81f * gravityScale * Time.fixedDeltaTime)) * (1 / (1 + drag * Time.fixedDeltaTime));
@@ -79,6 +79,7 @@ public class Rigidbody2D : Component
         foreach (var c in colliders.Where(c => !c.isTrigger && !c.GetComponent<Rigidbody2D>()))
         {
             Bounds a = own.bounds, b = c.bounds;
+            a.extents += new Vector3(Physics2D.contactGap, Physics2D.contactGap, 0);
             if (Physics2D.Overlap(a, b, out var dx, out var dy))
             {
                 var p = transform.position;
@@ -111,6 +112,8 @@ public class Rigidbody2D : Component
 
 public static class Physics2D
 {
+    internal const float contactGap = 0.01f;
+
     static Collider2D[] Colliders() => GameObject.all.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<Collider2D>()).ToArray();
 
     internal static bool Overlap(Bounds a, Bounds b, out float dx, out float dy)
