@@ -251,10 +251,10 @@ public class GameManager : MonoBehaviour
     void ResetCamera()
     {
         Transform camTransform = MainCameraObject.transform;
-        Vector3 vector = camTransform.position;
+        Vector3 cameraPosition = camTransform.position;
         // Only x is reset. Height and depth keep their values.
-        vector.x = 0;
-        camTransform.transform.position = vector;
+        cameraPosition.x = 0;
+        camTransform.transform.position = cameraPosition;
     }
 
     void RichGuyTimeoutMessage(string message)

@@ -23,13 +23,13 @@ public class ParallaxBackground : MonoBehaviour
         
         for (int i = 0; i < backgrounds.Length; i++)
         {
-            var backgroundTexture = backgrounds[i].material.mainTextureOffset;
+            var textureOffset = backgrounds[i].material.mainTextureOffset;
             // The offset is recomputed from the camera position each step, not accumulated. It is
             // scaled by the fixed step and this layer's modifier, so speedModifiers needs one
             // entry per background. For example, camera x 100, step 0.02 and modifier 0.5 give an
             // offset of -1.
-            backgroundTexture.x = -cam.transform.position.x * Time.fixedDeltaTime * speedModifiers[i];
-            backgrounds[i].material.mainTextureOffset = backgroundTexture;
+            textureOffset.x = -cam.transform.position.x * Time.fixedDeltaTime * speedModifiers[i];
+            backgrounds[i].material.mainTextureOffset = textureOffset;
         }
 
     }

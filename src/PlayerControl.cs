@@ -70,13 +70,13 @@ public class PlayerControl : MonoBehaviour
         isOnGround = false;
 
         Collider2D col = GetComponent<Collider2D>();
-        Bounds bo = col.bounds;
+        Bounds bounds = col.bounds;
 
         // Three downward rays, from the centre and from both side edges, so a player standing on a
         // ledge with only one edge still counts as grounded.
         rays[0] = new Ray2D(new Vector2(transform.position.x, transform.position.y) + col.offset, Vector3.down);
-        rays[2] = new Ray2D(new Vector2(bo.max.x, transform.position.y) + col.offset, Vector3.down);
-        rays[1] = new Ray2D(new Vector2(bo.min.x,transform.position.y) + col.offset, Vector3.down);
+        rays[2] = new Ray2D(new Vector2(bounds.max.x, transform.position.y) + col.offset, Vector3.down);
+        rays[1] = new Ray2D(new Vector2(bounds.min.x,transform.position.y) + col.offset, Vector3.down);
 
         for (int i = 0; i < rays.Length; i++)
         {
