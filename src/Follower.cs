@@ -26,9 +26,7 @@ public class Follower : MonoBehaviour
     void PositionCamera()
     {
         // where we are currently looking at in the scene
-        Vector3 cameraTargetPos = new Vector3();
-
-        cameraTargetPos = transform.position;
+        Vector3 cameraTargetPos = transform.position;
 
         // middle of them
         Vector3 newCameraPos;

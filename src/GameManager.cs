@@ -173,7 +173,7 @@ public class GameManager : MonoBehaviour
                 // DistanceFeedbackInterval.
                 float timeSinceLastCheck = Time.timeSinceLevelLoad - LastDistanceFeedback;
 
-                if (timeSinceLastCheck > DistanceFeedbackInterval && distance > RichGuyFarTrigger && timeSinceLastCheck > DistanceFeedbackInterval)
+                if (timeSinceLastCheck > DistanceFeedbackInterval)
                 {
                     OnRichGuyFar();
                     LastDistanceFeedback = Time.timeSinceLevelLoad;
@@ -254,7 +254,7 @@ public class GameManager : MonoBehaviour
         Vector3 cameraPosition = camTransform.position;
         // Only x is reset. Height and depth keep their values.
         cameraPosition.x = 0;
-        camTransform.transform.position = cameraPosition;
+        camTransform.position = cameraPosition;
     }
 
     void RichGuyTimeoutMessage(string message)
