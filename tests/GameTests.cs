@@ -153,8 +153,9 @@ public class GameTests
     static void AssertCameraStep(Func<float> meanX)
     {
         float before = CameraX;
+        var follower = Camera.main.GetComponent<Follower>();
         Level.Play("right");
-        Assert.Equal(before + (Math.Max(before + 2 * Time.deltaTime, meanX()) - before) * Time.deltaTime * 2, CameraX, 4);
+        Assert.Equal(before + (Math.Max(before + follower.moveRightSpeed * Time.deltaTime, meanX()) - before) * Time.deltaTime * follower.smoothCam, CameraX, 4);
     }
 
     [Fact]
@@ -175,8 +176,8 @@ public class GameTests
         float cameraX = CameraX;
         Level.Play("right");
         var layers = GameObject.Find("Background").GetComponent<ParallaxBackground>().backgrounds;
-        Assert.Equal(-cameraX * 0.02f * 0.5f, layers[0].material.mainTextureOffset.x, 5);
-        Assert.Equal(-cameraX * 0.02f, layers[1].material.mainTextureOffset.x, 5);
+        Assert.Equal(-cameraX * Time.fixedDeltaTime * 0.5f, layers[0].material.mainTextureOffset.x, 5);
+        Assert.Equal(-cameraX * Time.fixedDeltaTime, layers[1].material.mainTextureOffset.x, 5);
     }
 
     [Fact]
